@@ -1,5 +1,11 @@
 using UnityEngine;
 
+public enum GizmoStyles {
+	Sphere,
+	Box,
+	Capsule
+}
+
 public class DrawGizmo : MonoBehaviour {
 
 	#region VARIABLES

@@ -1,6 +1,17 @@
 using UnityEngine;
 using System.Collections.Generic;
 
+public enum EnemyType {
+	Patrol,
+	Stationary
+}
+
+public class EnemyState {
+	public const int PlayerUndetected = 0;
+	public const int SoldierWarned = 1;
+	public const int PlayerDetected = 2;
+}
+
 /// <summary>
 /// Enemy soldier. It idles or wanders until it detects the player, then shoots and warns nearby
 /// comrades.
@@ -362,10 +373,10 @@ public class EnemyMarine : MonoBehaviour
 		
 		if(Vector3.Distance(transform.position, targetPosition) > 1.0f) {
 		    isGrounded = GroundChecking ();
-			targetPosition.y = this.transform.position.y;
+			this.targetPosition.y = this.transform.position.y;
 
     		//MOVE ROTATION
-    		Quaternion rotation = Quaternion.LookRotation ((targetPosition - transform.position).normalized);
+    		Quaternion rotation = Quaternion.LookRotation ((this.targetPosition - transform.position).normalized);
     		transform.rotation = Quaternion.Lerp (transform.rotation, rotation, Time.deltaTime * 5.0f);				
     		animation.CrossFade(runAnims[randRunAnim], 0.3f);
 
