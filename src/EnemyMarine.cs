@@ -57,6 +57,7 @@ public class EnemyMarine : MonoBehaviour
 	private Vector3 startPos;
 	private Quaternion startRot;
 	private float startSpeed;
+	private int curPathPoint;
 
 	private int randIdleAnim;
 	private int randWalkAnim;
@@ -262,7 +263,31 @@ public class EnemyMarine : MonoBehaviour
 		PlayerDetected();
 	}
 
+	/// <summary>
+	/// Walks the child points of EnemyRoute in order, as UpdateOrg walks to its target. Within 1.0
+	/// of a point on the XZ plane it heads for the next, and after the last for the first again.
+	/// </summary>
 	void UpdateFollowPath () {
+		Transform point = EnemyRoute.transform.GetChild(curPathPoint);
+		if (Vector3.Distance(new Vector3(transform.position.x, 0, transform.position.z), new Vector3(point.position.x, 0, point.position.z)) <= 1.0f) {
+			curPathPoint = (curPathPoint + 1) % EnemyRoute.transform.childCount;
+		}
+		targetPosition = EnemyRoute.transform.GetChild(curPathPoint).position;
+
+		isGrounded = GroundChecking ();
+		targetPosition.y = this.transform.position.y;
+
+		//MOVE ROTATION
+		Quaternion rotation = Quaternion.LookRotation ((targetPosition - transform.position).normalized);
+		transform.rotation = Quaternion.Lerp (transform.rotation, rotation, Time.deltaTime * 5.0f);
+
+		animation.CrossFade (walkAnims [randWalkAnim], 0.3f);
+		moveDirection = Vector3.Lerp (moveDirection, (targetPosition - transform.position).normalized, Time.deltaTime * Slip);
+		moveDirection.y = fallvelocity;
+
+		characterController.Move (moveDirection * Speed * Time.deltaTime);
+		if (!isGrounded)
+			fallvelocity -= 90 * GravityMult * Time.deltaTime;
 	}
 	
 	void UpdateStationary () {
@@ -449,6 +474,7 @@ public class EnemyMarine : MonoBehaviour
 		isShootingOn = true;
 		IsPlayerLost = false;
 		timethink = 0;
+		curPathPoint = 0;
 
 		UpdateOrg ();
 	}

@@ -180,6 +180,14 @@ public class JobTests
 	}
 
 	[Fact]
+	public void PatrolSoldierWalksItsRouteAndStartsOverAfterTheLastPoint () {
+		GameObject route = GameplayScene.Route("EnemyRoute", new Vector3(0, 0, 4), new Vector3(4, 0, 4), new Vector3(4, 0, 0)).gameObject;
+		EnemyMarine marine = GameplayScene.Marine("Patrol", Vector3.zero, EnemyType.Patrol, null, route);
+		Assert.Equal(new[] { 0, 1, 2, 0 }, PointsReached(marine.transform, route.transform, 200).Take(4));
+		Assert.True(marine.GetComponent<Animation>().IsPlaying("Walk"));
+	}
+
+	[Fact]
 	public void DetectingSoldierShootsWarnsNearComradesAndForgetsALostPlayer () {
 		GameplayScene.Player(new Vector3(0, 0, 30));
 		EnemyMarine shooter = GameplayScene.Marine("Shooter", Vector3.zero, EnemyType.Stationary);
