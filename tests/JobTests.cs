@@ -19,8 +19,6 @@ public class JobTests
 		Assert.True(Vector3.Distance(expected, actual) <= tolerance, $"expected {expected}, got {actual}");
 	}
 
-	private static int Bullets () => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == "Bullet(Clone)");
-
 	private static bool Idles (EnemyMarine marine) => marine.GetComponent<Animation>().IsPlaying("Idle") || marine.GetComponent<Animation>().IsPlaying("Crouch Idle");
 
 	/// <summary>Steps frames of 0.05 s and lists the route points the walker comes within 1.0 of on the XZ plane, in order.</summary>
@@ -214,21 +212,21 @@ public class JobTests
 	public void FiredBulletLeavesTheSpawnerWithSpreadAndDiesAfterItsLifeTime () {
 		EnemyMarine shooter = GameplayScene.Marine("Shooter", Vector3.zero, EnemyType.Stationary, GameplayScene.Spawn("Bullet", Vector3.zero));
 		shooter.FncFireEnemyBullet();
-		Assert.Equal(1, Bullets());
+		Assert.Equal(1, Program.BulletsAlive());
 		Transform bullet = GameObject.Find("Bullet(Clone)").transform;
 		Near(shooter.EnemyBulletSpawner.transform.position, bullet.position);
 		Near(shooter.EnemyBulletSpawner.transform.forward, bullet.forward, 0.02f);
 		Engine.Frames(4, 0.1f);
-		Assert.Equal(1, Bullets());
+		Assert.Equal(1, Program.BulletsAlive());
 		Engine.Frames(2, 0.1f);
-		Assert.Equal(0, Bullets());
+		Assert.Equal(0, Program.BulletsAlive());
 	}
 
 	[Fact]
 	public void FiringWithoutABulletSpawnsNothing () {
 		EnemyMarine shooter = GameplayScene.Marine("Shooter", Vector3.zero, EnemyType.Stationary);
 		shooter.FncFireEnemyBullet();
-		Assert.Equal(0, Bullets());
+		Assert.Equal(0, Program.BulletsAlive());
 	}
 
 	[Fact]
