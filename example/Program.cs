@@ -16,6 +16,7 @@ public static class Program
 		BulletCustomFollow actionCamera = GameplayScene.ActionCamera();
 		Transform civilianRoute = GameplayScene.Route("CivilianRoute", new Vector3(-10, 0, 0), new Vector3(-10, 0, 6), new Vector3(-4, 0, 6));
 		CivilianAI civilian = GameplayScene.Civilian(new Vector3(-10, 0, 0), new[] { new Material { name = "Red" }, new Material { name = "Blue" } }, civilianRoute);
+		// Left inactive, as a prefab lies outside the scene.
 		GameObject bullet = GameplayScene.Spawn("Bullet", Vector3.zero);
 		EnemyMarine wanderer = GameplayScene.Marine("Wanderer", new Vector3(-40, 0, 40), EnemyType.Patrol, bullet);
 		EnemyMarine guard = GameplayScene.Marine("Guard", new Vector3(24, 0, 4), EnemyType.Stationary, bullet);
