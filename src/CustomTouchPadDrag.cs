@@ -26,10 +26,7 @@ public class CustomTouchPadDrag : MonoBehaviour, IDragHandler {
 	
 	// Update is called once per frame
 	void Update () {
-		Vector2 mouseDrag = Vector2.zero;
-			mouseDrag = dragDelta;
-
-		fpsMotor.Aim(new Vector2(mouseDrag.x, mouseDrag.y) * TouchSensMult);
+		fpsMotor.Aim(dragDelta * TouchSensMult);
 		// Clears the delta after each frame, so aiming only moves while a drag event arrives. A
 		// held, still finger does not keep turning the view.
 		dragDelta = new Vector2(0, 0);
