@@ -446,8 +446,7 @@ public class EnemyMarine : MonoBehaviour
 	/// </summary>
 	public void FncFireEnemyBullet () {
 		if (Bullet) {
-			Vector3 fxpos = EnemyBulletSpawner.transform.position;
-			GameObject bulletSpawned = (GameObject)Instantiate(Bullet, fxpos, EnemyBulletSpawner.gameObject.transform.rotation);
+			GameObject bulletSpawned = (GameObject)Instantiate(Bullet, EnemyBulletSpawner.transform.position, EnemyBulletSpawner.transform.rotation);
 			bulletSpawned.transform.forward = EnemyBulletSpawner.transform.forward + 
 			                                 new Vector3(Random.Range(-Spread, Spread) + Offset.x, Random.Range(-Spread, Spread) + Offset.y, Random.Range(-Spread, Spread)) * 0.001f;
 			
