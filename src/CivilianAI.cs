@@ -18,7 +18,7 @@ public class CivilianAI : MonoBehaviour {
 
 	private Animator animator;
 	private CharacterController characterController;
-	private int civilianAnimState = 0;
+	private int civilianAnimState = CivilianAnimations.Idle;
 
 	private Vector3 moveDirection = Vector3.zero;
 	private Transform[] pathPoints;
@@ -65,14 +65,14 @@ public class CivilianAI : MonoBehaviour {
 	void GetPathPoints () {
 		pathPoints = new Transform[CivilianRoute.childCount];
 		for (int i = 0; i < pathPoints.Length; i++) {
-			pathPoints[i] = CivilianRoute.GetChild(i).GetComponent<Transform>();
+			pathPoints[i] = CivilianRoute.GetChild(i);
 		}
 	}
 
 	void UpdateFollowPathSmoothRot () {
 		// Flattens the target to this civilian's height, so turning and moving stay level and the
 		// character does not tilt toward higher or lower points.
-		Vector3 pos = new Vector3 (pathPoints [curPathPoint].transform.position.x, 0, pathPoints [curPathPoint].transform.position.z);
+		Vector3 pos = new Vector3 (pathPoints [curPathPoint].position.x, 0, pathPoints [curPathPoint].position.z);
 		pos.y = transform.position.y;
 		Quaternion rotation = Quaternion.LookRotation ((pos - transform.position).normalized);
 		transform.rotation = Quaternion.Lerp (transform.rotation, rotation, Time.deltaTime * Slip);
@@ -88,7 +88,7 @@ public class CivilianAI : MonoBehaviour {
 
 				if (RespawnInsteadLoopWalking) {
 					gameObject.transform.GetChild(0).GetComponent<Renderer>().material = CivilianMaterials[UnityEngine.Random.Range(0, CivilianMaterials.Length)];
-					gameObject.transform.position = pathPoints[curPathPoint].transform.position;
+					gameObject.transform.position = pathPoints[curPathPoint].position;
 				}
 			}
 		}
@@ -108,7 +108,7 @@ public class CivilianAI : MonoBehaviour {
 
 		animator.SetInteger("CivilianAnimState", civilianAnimState);
 		
-		float dist = Vector3.Distance(transform.position, CivilianRoute.transform.GetChild(nextWayPoint).position);
+		float dist = Vector3.Distance(transform.position, CivilianRoute.GetChild(nextWayPoint).position);
 		if(dist  < DistFromTargetWayPoint) {
 			nextWayPoint++;
 		}
