@@ -6,7 +6,7 @@ using UnityEngine.SceneManagement;
 
 /// <summary>
 /// Starts the scripts as the engine would: builds the gameplay scene, runs frames, makes the calls
-/// that the UI, animation events and the game's other parts make, and prints a line a job.
+/// that the UI, animation events and the game's other parts make, and prints what each script did.
 /// </summary>
 public static class Program
 {
@@ -29,26 +29,26 @@ public static class Program
 
 		Engine.DrawGizmos();
 		int shown = Enumerable.Range(0, marker.transform.childCount).Count(i => marker.transform.GetChild(i).gameObject.activeSelf);
-		Console.WriteLine($"5. Markers: {shown} of {marker.transform.childCount} children still shown; drawn: {string.Join("; ", Gizmos.Drawn)}");
+		Console.WriteLine($"Markers: {shown} of {marker.transform.childCount} children still shown; drawn: {string.Join("; ", Gizmos.Drawn)}");
 
 		touchPad.OnDrag(new PointerEventData { delta = new Vector2(100, 0) });
 		Engine.Frames(2, 0.05f);
-		Console.WriteLine($"4. Touch aiming: a drag of 100 turned the player to face {player.transform.forward}");
+		Console.WriteLine($"Touch aiming: a drag of 100 turned the player to face {player.transform.forward}");
 
 		actionCamera.FncResetActionCamera();
 		string camerasOn = string.Join(", ", UnityEngine.Object.FindObjectsOfType<Camera>().Where(c => c.enabled).Select(c => c.gameObject.name));
-		Console.WriteLine($"2. Action camera: on: {camerasOn}; at {actionCamera.transform.position}, facing {actionCamera.transform.forward}");
+		Console.WriteLine($"Action camera: on: {camerasOn}; at {actionCamera.transform.position}, facing {actionCamera.transform.forward}");
 
 		Engine.Frames(200, 0.05f);
-		Console.WriteLine($"3. Civilian: wearing {civilian.transform.GetChild(0).GetComponent<Renderer>().material.name}, walked from (-10, 0, 0) to {civilian.transform.position}, anim state {civilian.GetComponent<Animator>().GetInteger("CivilianAnimState")}");
+		Console.WriteLine($"Civilian: wearing {civilian.transform.GetChild(0).GetComponent<Renderer>().material.name}, walked from (-10, 0, 0) to {civilian.transform.position}, anim state {civilian.GetComponent<Animator>().GetInteger("CivilianAnimState")}");
 		civilian.FncCivilianAnimState(CivilianAnimations.Run);
 		Console.WriteLine($"   told to run: speed {civilian.Speed}");
-		Console.WriteLine($"6. Wanderer: {Vector3.Distance(new Vector3(-40, 0, 40), wanderer.transform.position):F1} from its start, wandering to {wanderer.targetPosition}; guard stays at {guard.transform.position}, facing {guard.transform.forward}");
-		Console.WriteLine($"7. Route patrol: at {patrol.transform.position}, heading for {patrol.targetPosition}");
+		Console.WriteLine($"Wanderer: {Vector3.Distance(new Vector3(-40, 0, 40), wanderer.transform.position):F1} from its start, wandering to {wanderer.targetPosition}; guard stays at {guard.transform.position}, facing {guard.transform.forward}");
+		Console.WriteLine($"Route patrol: at {patrol.transform.position}, heading for {patrol.targetPosition}");
 
 		patrol.IsPlayerDetected = true;
 		Engine.Frames(1, 0.05f);
-		Console.WriteLine($"8. Patrol sees the player: facing {patrol.transform.forward}, firing {patrol.GetComponent<Animation>().IsPlaying("Firing1")}; guard warned (may move: {guard.CanSoldierMove}), wanderer far (may move: {wanderer.CanSoldierMove})");
+		Console.WriteLine($"Patrol sees the player: facing {patrol.transform.forward}, firing {patrol.GetComponent<Animation>().IsPlaying("Firing1")}; guard warned (may move: {guard.CanSoldierMove}), wanderer far (may move: {wanderer.CanSoldierMove})");
 		patrol.IsPlayerLost = true;
 		Engine.Frames(101, 0.05f);
 		Console.WriteLine($"   player lost for 5 s: still detected {patrol.IsPlayerDetected}");
@@ -56,14 +56,14 @@ public static class Program
 		patrol.FncFireEnemyBullet();
 		int fired = BulletsAlive();
 		Engine.Frames(11, 0.05f);
-		Console.WriteLine($"9. Enemy bullet: {fired} alive after the shot, {BulletsAlive()} after {patrol.LifeTimeBullet} s");
+		Console.WriteLine($"Enemy bullet: {fired} alive after the shot, {BulletsAlive()} after {patrol.LifeTimeBullet} s");
 
 		patrol.FncReset();
-		Console.WriteLine($"10. Reset: back at {patrol.transform.position}, icons {patrol.GetComponent<bl_MiniMapItem>().IconCount}, detected {patrol.IsPlayerDetected}, may move {patrol.CanSoldierMove}");
+		Console.WriteLine($"Reset: back at {patrol.transform.position}, icons {patrol.GetComponent<bl_MiniMapItem>().IconCount}, detected {patrol.IsPlayerDetected}, may move {patrol.CanSoldierMove}");
 
 		AdvertLoadingHandler panel = GameplayScene.AdvertPanel("S2_Menu");
 		Engine.Frames(62, 0.05f);
-		Console.WriteLine($"1. Advert panel: ads shown {ui.Interstitial.ShowCount}, panel shown {panel.gameObject.activeSelf}, scene now {SceneManager.GetActiveScene().name}");
+		Console.WriteLine($"Advert panel: ads shown {ui.Interstitial.ShowCount}, panel shown {panel.gameObject.activeSelf}, scene now {SceneManager.GetActiveScene().name}");
 	}
 
 	public static int BulletsAlive () => UnityEngine.Object.FindObjectsOfType<Transform>().Count(t => t.gameObject.name == "Bullet(Clone)");

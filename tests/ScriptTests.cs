@@ -9,9 +9,9 @@ using Xunit;
 // The engine's scene is global, as Unity's is: the tests run one at a time, each from an empty scene.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public class JobTests
+public class ScriptTests
 {
-	public JobTests () {
+	public ScriptTests () {
 		SceneManager.LoadScene("S1_GamePlay");
 	}
 
