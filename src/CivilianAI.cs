@@ -95,8 +95,8 @@ public class CivilianAI : MonoBehaviour {
 
 		// Uses the position from before the waypoint advance, so this frame still heads for the
 		// old point. The new one is steered to next frame.
-		Vector3 targetPosition = (pos - transform.position).normalized;
-		moveDirection = Vector3.Lerp (moveDirection, targetPosition, Time.deltaTime * Slip);
+		Vector3 targetDirection = (pos - transform.position).normalized;
+		moveDirection = Vector3.Lerp (moveDirection, targetDirection, Time.deltaTime * Slip);
 		characterController.Move (moveDirection * Speed * Time.deltaTime);
 
 		animator.SetInteger("CivilianAnimState", civilianAnimState);

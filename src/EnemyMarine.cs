@@ -201,10 +201,8 @@ public class EnemyMarine : MonoBehaviour
 			//Walk
 			case 0:
 				animation.CrossFade (walkAnims [randWalkAnim], 0.3f);
-				// This local shadows the targetPosition field. this.targetPosition still means the
-				// field.
-				Vector3 targetPosition = (this.targetPosition - transform.position).normalized;
-				moveDirection = Vector3.Lerp (moveDirection, targetPosition, Time.deltaTime * Slip);
+				Vector3 targetDirection = (this.targetPosition - transform.position).normalized;
+				moveDirection = Vector3.Lerp (moveDirection, targetDirection, Time.deltaTime * Slip);
 				break;
 			//Idle
 			case 1:
@@ -312,8 +310,8 @@ public class EnemyMarine : MonoBehaviour
 			//Walk
 			case 0:
 				animation.CrossFade (walkAnims [randWalkAnim], 0.3f);
-				Vector3 targetPosition = (this.targetPosition - transform.position).normalized;
-				moveDirection = Vector3.Lerp (moveDirection, targetPosition, Time.deltaTime * Slip);
+				Vector3 targetDirection = (this.targetPosition - transform.position).normalized;
+				moveDirection = Vector3.Lerp (moveDirection, targetDirection, Time.deltaTime * Slip);
 				break;
 			//Idle
 			case 1:
@@ -405,8 +403,8 @@ public class EnemyMarine : MonoBehaviour
     		transform.rotation = Quaternion.Lerp (transform.rotation, rotation, Time.deltaTime * 5.0f);				
     		animation.CrossFade(runAnims[randRunAnim], 0.3f);
 
-    		Vector3 targetPosition = (this.targetPosition - transform.position).normalized;
-    		moveDirection = Vector3.Lerp (moveDirection, targetPosition, Time.deltaTime * Slip);		   
+    		Vector3 targetDirection = (this.targetPosition - transform.position).normalized;
+    		moveDirection = Vector3.Lerp (moveDirection, targetDirection, Time.deltaTime * Slip);		   
     		moveDirection.y = fallvelocity;
     		// Moves at three times normal speed while running to cover.
     		characterController.Move (moveDirection * Speed * 3.0f * Time.deltaTime);
