@@ -29,7 +29,7 @@ public class CustomTouchPadDrag : MonoBehaviour, IDragHandler {
 		fpsMotor.Aim(dragDelta * TouchSensMult);
 		// Clears the delta after each frame, so aiming only moves while a drag event arrives. A
 		// held, still finger does not keep turning the view.
-		dragDelta = new Vector2(0, 0);
+		dragDelta = Vector2.zero;
 	}
 
 	#endregion
