@@ -195,7 +195,6 @@ namespace UnityEngine
 		}
 
 		public Transform transform { get; }
-		public GameObject gameObject => this;
 		public bool activeSelf { get; private set; } = true;
 		public bool activeInHierarchy => activeSelf && !destroyed && (transform.parent == null || transform.parent.gameObject.activeInHierarchy);
 
